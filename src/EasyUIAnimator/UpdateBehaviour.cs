@@ -1,0 +1,7 @@
+namespace EasyUIAnimator
+{
+	/// <summary>
+	/// Update behaviour.
+	/// </summary>
+    public delegate float UpdateBehaviour(float deltaTime);
+}
