@@ -146,6 +146,7 @@ public class GameController : MonoBehaviour
 
     public void GameOver()
     {
+        gameOver = true;
         AdManager.Instance.ShowVideo();
         Scores.AddScore(timer);
         PlayerPrefs.SetFloat("score", timer);
