@@ -166,14 +166,12 @@ public class GameController : MonoBehaviour
         if (pause)
         {
             pauseButton.GetComponent<Image>().sprite = pauseButtonPlay;
-            // ResumeGame and PauseGame are named opposite to their effect: ResumeGame freezes the
-            // ball and PauseGame restores it.
-            playerController.ResumeGame();
+            playerController.PauseGame();
         }
         else
         {
             pauseButton.GetComponent<Image>().sprite = pauseButtonPause;
-            playerController.PauseGame();
+            playerController.ResumeGame();
         }
     }
 

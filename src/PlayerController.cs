@@ -54,7 +54,7 @@ public class PlayerController : MonoBehaviour {
         }
     }
 
-    public void ResumeGame()
+    public void PauseGame()
     {
         // The velocities are saved before the body goes kinematic, so they can be added back as a
         // VelocityChange when physics resumes.
@@ -63,7 +63,7 @@ public class PlayerController : MonoBehaviour {
         rb.isKinematic = true;
     }
 
-    public void PauseGame()
+    public void ResumeGame()
     {
         rb.isKinematic = false;
         rb.AddForce(savedVelocity, ForceMode.VelocityChange);
