@@ -100,11 +100,9 @@ public class GameController : MonoBehaviour
 
             // The third field is milliseconds (0-999), so D2 shows two or three digits; 65.25 s
             // shows as 01:05:250. Hours are dropped.
-            string answer = string.Format("{0:D2}:{1:D2}:{2:D2}\tBest: {3:D2}:{4:D2}:{5:D2}", 
+            timerText.text = string.Format("{0:D2}:{1:D2}:{2:D2}\tBest: {3:D2}:{4:D2}:{5:D2}", 
                 tCurrent.Minutes, tCurrent.Seconds, tCurrent.Milliseconds,
                 tBest.Minutes, tBest.Seconds, tBest.Milliseconds);
-
-            timerText.text = answer;
         }
     }
 
