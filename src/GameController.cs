@@ -66,9 +66,9 @@ public class GameController : MonoBehaviour
         // scene shows the next sprite, wrapping to 0 after the last.
         int current = PlayerPrefs.GetInt("background");
         SpriteRenderer[] backgrounds = background.GetComponentsInChildren<SpriteRenderer>();
-        foreach (SpriteRenderer go in backgrounds)
+        foreach (SpriteRenderer spriteRenderer in backgrounds)
         {
-            go.sprite = backgroundSprites[current];
+            spriteRenderer.sprite = backgroundSprites[current];
         }
         current++;
         if (current == backgroundSprites.Length)
